@@ -1,0 +1,7 @@
+/// <summary>
+/// Runs a canvas check on demand.
+/// </summary>
+public interface ICanvasTester
+{
+    void TestCanvas();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives a close request from the UI.
+/// </summary>
+public interface ICloseEventHandler
+{
+    void CloseEvent();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Returns the stickman's skeleton limbs.
+/// </summary>
+public interface IStickmanSkeletonHolder
+{
+    StickmanSkeletonLimb[] GetSkeletonLimbs();
+}

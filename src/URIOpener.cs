@@ -1,0 +1,21 @@
+using UnityEngine;
+using System;
+
+public static class URIOpener
+{
+    /// <summary>
+    /// Builds an Android ACTION_VIEW intent for the parsed URL and starts it from the current Unity
+    /// activity, so the system picks which app opens it; needs the Android player.
+    /// </summary>
+    public static void OpenURI(string url)
+    {
+        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+        AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", url);
+        AndroidJavaClass intentObject = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", 
+            intentObject.GetStatic<string>("ACTION_VIEW"), uriObject);
+        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+        currentActivity.Call("startActivity", intent);
+    }
+}
