@@ -82,7 +82,7 @@ public class CanvasManager : MonoBehaviour
                 // nothing here.
                 inGameCanvasController.FadeAlpha(!activate, inGameCanvasController.runStartButton.gameObject);
                 break;
-            case StickmanMotionStartType.jump:
+            case StickmanMotionStartType.jump_from_position:
                 break;
             default:
                 break;

@@ -31,7 +31,8 @@ public enum GameType
 {
     none,
     parkour,
-    killer
+    killer,
+    Timed
 }
 
 /// <summary>
@@ -44,4 +45,20 @@ public struct LevelData
     public int type;
     public int firstReward;
     public int susequentReward;
+}
+
+public class GameData : SinglentonMonoBehaviour<GameData>
+{
+    /// <summary>
+    /// Kept in PlayerPrefs under "money" and saved on every change.
+    /// </summary>
+    public int money
+    {
+        get { return PlayerPrefs.GetInt("money", 0); }
+        set
+        {
+            PlayerPrefs.SetInt("money", value);
+            PlayerPrefs.Save();
+        }
+    }
 }

@@ -1,13 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum MenuLevelButtonState
-{
-    locked,
-    unlocked,
-    completed
-}
-
 public class MenuLevelButton : MonoBehaviour
 {
     [SerializeField] public GameObject[] completedGroup;

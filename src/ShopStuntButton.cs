@@ -192,7 +192,7 @@ public class ShopStuntButton : CustomButton {
 
         // Only a button not yet placed may start a drag into a slot, and only if the manager
         // allows it.
-        if (dragState == StuntDragState.not_set) {
+        if (dragState == StuntDragState.none) {
             if (manager.CanBeDragged(this)) {
                 dragStartOffset = SinglentonMonoBehaviour<InputManager>.instance.GetCanvasPositionFromScreenPosition(Input.mousePosition) - buttonDragRoot.anchoredPosition;
                 EnableRaycastTargets(false);
