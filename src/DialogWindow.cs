@@ -19,3 +19,8 @@ public struct DialogButtonSettings
     public Color buttonColor;
     public System.Action action;
 }
+
+public class DialogWindow : MonoBehaviour
+{
+    public static DialogWindow instance;
+}

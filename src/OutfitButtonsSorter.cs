@@ -17,8 +17,8 @@ public class OutfitButtonsSorter : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds each group's button list from its root, then returns the first group that has any
-    /// child whose sortingGroupRoot is that root. Returns null when none matches.
+    /// Rebuilds each group's button list from its root, then returns the first group whose buttons
+    /// hold b. Returns null when none matches.
     /// </summary>
     public OutfitButtonSortingGroup GetGroup(OutfitItemButton b)
     {
@@ -27,7 +27,7 @@ public class OutfitButtonsSorter : MonoBehaviour
             groups[i].buttons = new List<OutfitItemButton>(groups[i].root.GetComponentsInChildren<OutfitItemButton>());
             for (int j = 0; j < groups[i].buttons.Count; j++)
             {
-                if (groups[i].buttons[j].sortingGroupRoot == groups[i].root)
+                if (groups[i].buttons[j] == b)
                 { return groups[i]; }
             }
         }

@@ -83,6 +83,7 @@ public class StickmanAnimationController : MonoBehaviour, IStickmanSkeletonHolde
     {
         foreach (SpriteRenderer spriteRenderer in GetComponentsInChildren<SpriteRenderer>())
         {
+            spriteRenderer.color = color;
         }
     }
 

@@ -37,8 +37,7 @@ public class UIHealthbar : MonoBehaviour
                 // The smoothing time is multiplied by deltaTime, so it shrinks with frame time,
                 // not a fixed 0.3 seconds.
                 value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime * Time.deltaTime);
-                // The animated path scales height, while SetValueHard scales width.
-                healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x, startSizeDelta.y * value);
+                healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x * value, startSizeDelta.y);
                 // Below 0.01 the strip image is hidden; nothing here turns it back on.
                 if (value < 0.01f)
                     healthbarStrip.GetComponent<Image>().enabled = false;

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CollisionDamageArgs
+{
+    public GameObject a;
+    public GameObject b;
+    public Collision collision;
+}

@@ -1,0 +1,23 @@
+// Stand-in for Unity's Animator: keeps the state last played on each layer and the parameters; nothing animates.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        public float speed = 1f;
+        readonly Dictionary<int, string> states = new Dictionary<int, string>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => states[Mathf.Max(layer, 0)] = stateName;
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1) => Play(stateName, layer);
+        /// <summary>Stand-in's own: the state last played on the layer, or null.</summary>
+        public string GetState(int layer) => states.TryGetValue(layer, out var s) ? s : null;
+
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
+        public void SetBool(string name, bool value) => bools[name] = value;
+        public void SetTrigger(string name) => bools[name] = true;
+    }
+}

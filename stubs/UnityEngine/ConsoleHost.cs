@@ -1,0 +1,125 @@
+// Stand-in for the Unity player: a console host that runs frames of 1/60 s and takes typed commands, one a line.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class ConsoleHost
+    {
+        const float FrameTime = 1f / 60f;
+        static TextWriter output = Console.Out;
+
+        /// <summary>Loads the first scene, runs a frame, then runs commands until quit or the end of input.</summary>
+        public static void Run(string firstScene, TextReader input, TextWriter output)
+        {
+            ConsoleHost.output = output;
+            SceneManager.LoadScene(firstScene);
+            EngineLoop.Frame(FrameTime);
+            output.WriteLine("scene " + firstScene);
+            for (string line; (line = input.ReadLine()) != null;)
+                if (!Execute(line)) break;
+        }
+
+        /// <summary>Runs one command and prints its result; false on quit.</summary>
+        public static bool Execute(string line)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string command = words[0].ToLowerInvariant(), arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (command)
+            {
+                case "click":
+                case "press":
+                case "release":
+                    Pointer(command, arg);
+                    break;
+                case "tap":
+                    string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Input.SetMousePosition(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                    EventSystem.current.pointerOverUI = false;
+                    Input.PressMouse(0);
+                    EngineLoop.Frame(FrameTime);
+                    Input.ReleaseMouse(0);
+                    EngineLoop.Frame(FrameTime);
+                    output.WriteLine("tapped " + arg);
+                    break;
+                case "key":
+                    if (!Enum.TryParse(arg, true, out KeyCode key)) { output.WriteLine("unknown key: " + arg); break; }
+                    Input.PressKey(key);
+                    EngineLoop.Frame(FrameTime);
+                    output.WriteLine("key " + key);
+                    break;
+                case "wait":
+                    int frames = Mathf.RoundToInt(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime);
+                    for (int i = 0; i < frames; i++) EngineLoop.Frame(FrameTime);
+                    output.WriteLine("waited " + arg + " s");
+                    break;
+                case "show":
+                    foreach (var t in Object.FindObjectsOfType<Transform>())
+                        if (t.parent == null) Show(t, 0);
+                    break;
+                case "quit":
+                    output.WriteLine("bye");
+                    return false;
+                default:
+                    output.WriteLine("unknown command: " + line.Trim());
+                    break;
+            }
+            return true;
+        }
+
+        static void Pointer(string command, string name)
+        {
+            GameObject target = GameObject.Find(name);
+            if (target == null) { output.WriteLine("no active object " + name); return; }
+            EventSystem.current.pointerOverUI = true;
+            var data = new PointerEventData(EventSystem.current)
+            {
+                position = Input.mousePosition,
+                pointerCurrentRaycast = new RaycastResult { gameObject = target },
+                pointerPress = target,
+                pointerEnter = target
+            };
+            Button button = target.GetComponent<Button>();
+            if (command == "click" && button != null && button.interactable && button.enabled)
+            {
+                button.onClick.Invoke();
+                output.WriteLine("clicked button " + name);
+            }
+            else
+            {
+                if (command == "press") Input.PressMouse(0);
+                if (command == "release") Input.ReleaseMouse(0);
+                if (command != "release")
+                    foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+                if (command != "press")
+                    foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+                output.WriteLine((command == "click" ? "clicked " : command == "press" ? "pressed " : "released ") + name);
+            }
+            EngineLoop.Frame(FrameTime);
+        }
+
+        /// <summary>Prints the active UI objects (those with a RectTransform) under t, indented by depth.</summary>
+        static void Show(Transform t, int depth)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            var cr = t.GetComponent<CanvasRenderer>();
+            float alpha = cr != null ? cr.GetAlpha() : 1f;
+            if (t is RectTransform && alpha > 0)
+            {
+                string line = new string(' ', depth * 2) + t.name;
+                var text = t.GetComponent<Text>();
+                if (text != null) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
+                var image = t.GetComponent<Image>();
+                if (image != null && image.fillAmount < 1) line += " fill=" + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture);
+                if (alpha < 1) line += " alpha=" + alpha.ToString("0.##", CultureInfo.InvariantCulture);
+                output.WriteLine(line);
+            }
+            for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1);
+        }
+    }
+}
