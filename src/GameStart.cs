@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// What the player would load from the project: the Resources the code loads by path and the scenes.
-/// </summary>
+// Registers what Unity would load from the project: the Resources loaded by path, and the scenes.
 public static class GameStart
 {
     public const int LevelsCount = 3;

@@ -160,7 +160,7 @@ public class MainMenuGC : GameControllerBase
 
     public override GameType GetGameType()
     {
-        return GameType.none;
+        return GameType.parkour;
     }
 
     public override void RestartLevelHard()

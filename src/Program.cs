@@ -3,9 +3,10 @@ using UnityEngine;
 
 public static class Program
 {
-    public static void Main()
+    // An optional argument names the first scene, e.g. UIPositioningTest; the game starts in MainMenu.
+    public static void Main(string[] args)
     {
         GameStart.Register();
-        ConsoleHost.Run("MainMenu", Console.In, Console.Out);
+        ConsoleHost.Run(args.Length > 0 ? args[0] : "MainMenu", Console.In, Console.Out);
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class CanvasRenderer : Component
     {
-        public float alpha { get; private set; } = 1f;
+        [field: NonSerialized] public float alpha { get; private set; } = 1f;
         public float GetAlpha() => alpha;
         public void SetAlpha(float alpha) => this.alpha = alpha;
     }

@@ -38,7 +38,8 @@ namespace UnityEngine
         }
 
         public bool isDone => request.IsCompleted;
-        public override bool keepWaiting => !isDone;
+        // A coroutine waiting on the request holds its frame until the answer comes (10 s at most), so runs are repeatable.
+        public override bool keepWaiting => !request.Wait(TimeSpan.FromSeconds(10));
         public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
 
         public Texture2D texture
