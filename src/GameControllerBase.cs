@@ -42,6 +42,8 @@ public class GameControllerBase : MonoBehaviour
 
     protected virtual void Start()
     {
+        // The outfit screen starts hidden, so the player is dressed in the saved outfits here.
+        CanvasManager.instance.outfitCanvasManager.LoadData();
     }
 
     public virtual GameType GetGameType()

@@ -25,11 +25,6 @@ public class OutfitCanvasManager : MonoBehaviour, ICloseEventHandler
         return "outfit_item_" + itemID;
     }
 
-    private void Start()
-    {
-        LoadData();
-    }
-
     /// <summary>
     /// Runs once: reads the saved states and dresses the player in the equipped items.
     /// </summary>

@@ -104,7 +104,7 @@ public static class SceneBuilder
     {
         Basics();
         bool parkour = levelType == SerializedGameData.parkourLevelType, run = parkour && levelID == 1;
-        if (parkour && levelID == 2) Enemy(StickmanEnemyWeaponType.Rifle, new Vector3(-6, 6, 0), OnJumpLine(80, 7));
+        if (parkour && levelID == 2) Enemy(StickmanEnemyWeaponType.Rifle, new Vector3(-6, 6, 0), OnJumpLine(80, 12));
         StickmanEnemyWeaponType[] types = { StickmanEnemyWeaponType.Pistol, StickmanEnemyWeaponType.Shotgun, StickmanEnemyWeaponType.Rifle, StickmanEnemyWeaponType.Pistol };
         for (int i = 0; !parkour && i < 2 + levelID; i++) Enemy(types[i], OnJumpLine(80, 11 + 1.2f * i));
 
@@ -233,6 +233,7 @@ public static class SceneBuilder
             button.notificationImage = Image("Notification", button.transform);
             button.notificationImage.gameObject.SetActive(false);
             button.returnToPositionMotionCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            button.returnToPositionSpeed = 2000;
             button.statesColor = new StuntButtonStatesColors { lockedColor = Color.gray, unlockedColor = Color.white, equipedColor = Color.green };
             shop.stuntButtons.Add(button);
             shop.stuntCells.Add(new StuntShopManager.StuntCell { cellRect = Image("Cell" + i, t, 500 + 300 * i, 300).rectTransform, inGameStuntButton = inGame[i] });
@@ -448,6 +449,7 @@ public static class SceneBuilder
             Image icon = Image("PromoIcon", t);
             Text app = Text("PromoAppName", t), developer = Text("PromoDeveloper", t);
             Button open = Button("PromoOpen", t, null), close = Button("PromoClose", t, null);
+            close.onClick.AddPersistentListener(canvas.CloseNotification);
             if (video)
                 canvas.horizontalVideoTarget = canvas.verticalVideoTarget = new CrossPromoVideoTarget { videoPlayer = promo.AddComponent<VideoPlayer>(), appIconImage = icon, appNameText = app, developerNameText = developer, closeButton = close, openButton = open, notificationRootGameObject = promo, videoRenderer = Node("PromoVideo", t).GetComponent<RectTransform>() };
             else

@@ -33,11 +33,11 @@ public class StickmanPlayer : MonoBehaviour
     {
         instance = this;
         startPosition = transform.position;
-        health = maxHealth;
     }
 
     private void Start()
     {
+        health = maxHealth * GetAbilityValue("Health");
         physicsAnimationController.Initialize();
         physicsAnimationController.SetRagdoll(false);
 
@@ -95,7 +95,7 @@ public class StickmanPlayer : MonoBehaviour
     {
         isRunning = false;
         physicsAnimationController.SetRagdoll(true);
-        Vector3 velocity = (Vector3)input.jumpDirection * input.jumpForce * jumpForceFactor;
+        Vector3 velocity = (Vector3)input.jumpDirection * input.jumpForce * jumpForceFactor * GetAbilityValue("JumpForce");
         foreach (StickmanPhysicsLimb limb in physicsAnimationController.physicsController.physicsLimbs)
         {
             limb.rb.velocity = velocity;
@@ -114,6 +114,15 @@ public class StickmanPlayer : MonoBehaviour
 
         GameEvents.FireEvent(GameEvent.on_start_motion);
         if (CameraFollow.instance != null) CameraFollow.instance.OnStartRunning();
+    }
+
+    /// <summary>
+    /// The used level's value of the named ability on the abilities screen; 1 without one.
+    /// </summary>
+    private float GetAbilityValue(string abilityName)
+    {
+        AbilityProperty ability = CanvasManager.instance != null ? CanvasManager.instance.abilitiesCanvas.GetAbilityProperty(abilityName) : null;
+        return ability != null ? ability.currentUsedValue : 1f;
     }
 
     public void ActivateStunt(string stuntName)
@@ -139,7 +148,7 @@ public class StickmanPlayer : MonoBehaviour
         physicsAnimationController.PlayJointsFrequencyAnimation(JointsFrequencyState.default_joint, -1f);
 
         playerState = StickmanPlayerState.alive;
-        health = maxHealth;
+        health = maxHealth * GetAbilityValue("Health");
     }
 
     /// <summary>

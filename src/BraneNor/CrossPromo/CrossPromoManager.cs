@@ -89,7 +89,7 @@ namespace BraneNor.CrossPromo{
 				closeDelay = 5.5f
 			};
 
-			xmlSerializer.Serialize(file, appPackage);
+			xmlSerializer.Serialize(writer, appPackage);
 
 			writer.Close();
 			file.Close();
