@@ -78,6 +78,8 @@ public class InGameCanvasController : MonoBehaviour
     {
         jumpStartButton.LevelReset();
         runStartButton.LevelReset();
+        RunJumpDirectionButton directionButton = GetComponentInChildren<RunJumpDirectionButton>(true);
+        if (directionButton != null) directionButton.runStartButtonState = RunJumpDirectionButton.RunStartButtonState.none;
         if (GameControllerBase.instance.runZoneTrigger != null)
         {
             GameControllerBase.instance.runZoneTrigger.LevelReset();

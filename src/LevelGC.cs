@@ -170,6 +170,8 @@ public class LevelGC : GameControllerBase
         }
         else
         {
+            // A run zone's slow motion still waiting for its event would throw the reset player.
+            SlowmotionManager.instance.StopSlowmotion();
             SetGameState(GameState.before_start);
 
             CanvasManager.instance.inGameCanvasController.LevelReset();

@@ -16,8 +16,6 @@ public class PartsTests
         public override IAmmoSupplyModule ammoSupplyModule => clip;
     }
 
-    static string Logged(int from) => Game.output.ToString().Substring(from);
-
     static GameObject Inactive(string name, Transform parent)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
@@ -309,6 +307,6 @@ public class PartsTests
         button.OnPointerExit(data);
         data.pointerCurrentRaycast = new RaycastResult { gameObject = button.gameObject };
         button.OnPointerExit(data);
-        Assert.Equal(new[] { "ENTER", "EXIT", "UP" }, Logged(from).Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+        Assert.Equal(new[] { "ENTER", "EXIT", "UP" }, Game.output.ToString().Substring(from).Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
     }
 }
