@@ -127,6 +127,8 @@ public class CrossPromoTests
         using FileStream file = File.OpenRead(Path.Combine(Application.dataPath, "sample.xml"));
         CrossPromoApp app = (CrossPromoApp)new XmlSerializer(typeof(CrossPromoApp)).Deserialize(file);
         Assert.Equal("a.b.c", app.bundleID);
-        Assert.Equal("AppVideos/StickmanBackflipKiller3.mp4", app.GetAttribute("video").value);
+        Assert.Equal(3, app.showRate);
+        Assert.Equal(CrossPromoType.video, app.crossPromoType);
+        Assert.Equal(2, app.crossPromoAttributes.Count);
     }
 }

@@ -77,6 +77,8 @@ namespace UnityEngine
             GameObject target = GameObject.Find(name);
             if (target == null) { output.WriteLine("no active object " + name); return; }
             EventSystem.current.pointerOverUI = true;
+            // The pointer goes to the UI object it clicks or presses (canvas units are screen pixels); a release lets go where it is.
+            if (command != "release" && target.transform is RectTransform) Input.SetMousePosition(target.transform.position);
             var data = new PointerEventData(EventSystem.current)
             {
                 position = Input.mousePosition,
