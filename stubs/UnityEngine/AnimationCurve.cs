@@ -42,8 +42,6 @@ namespace UnityEngine
             var s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0;
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, s), new Keyframe(timeEnd, valueEnd, s, 0));
         }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 
     [Serializable]

@@ -8,7 +8,6 @@ namespace UnityEngine
         public float speed = 1f;
         readonly Dictionary<int, string> states = new Dictionary<int, string>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => states[Mathf.Max(layer, 0)] = stateName;
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1) => Play(stateName, layer);
@@ -17,7 +16,5 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public void SetTrigger(string name) => bools[name] = true;
     }
 }

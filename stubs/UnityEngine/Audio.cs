@@ -18,7 +18,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute;
+        public bool loop;
         [NonSerialized] bool looping;
         [NonSerialized] float endTime;
 

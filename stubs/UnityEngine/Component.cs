@@ -27,6 +27,5 @@ namespace UnityEngine
             get => on;
             set { if (on == value) return; on = value; if (this is MonoBehaviour mb) EngineLoop.EnabledChanged(mb); }
         }
-        public bool isActiveAndEnabled => on && go != null && go.activeInHierarchy;
     }
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        internal static readonly List<GameObject> objects = new List<GameObject>(), assets = new List<GameObject>();
+        internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly HashSet<GameObject> dontDestroy = new HashSet<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         /// <summary>Stand-in's own: a listener as a scene file holds it; RemoveAllListeners keeps it, as Unity does.</summary>
         public void AddPersistentListener(UnityAction call) => persistentCalls.Add(call);
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var call in persistentCalls.Concat(calls).ToArray()) call(); }
     }

@@ -9,15 +9,12 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
         public TouchPhase phase;
     }
 
     public static class Input
     {
         static Vector3 mouse;
-        static bool[] held = new bool[3];
         static int[] downFrame = { -1, -1, -1 }, upFrame = { -1, -1, -1 };
         static Dictionary<KeyCode, int> keyFrame = new Dictionary<KeyCode, int>();
         static int seenFrame;
@@ -27,7 +24,6 @@ namespace UnityEngine
         {
             if (Time.frameCount < seenFrame)
             {
-                held = new bool[3];
                 downFrame = new[] { -1, -1, -1 };
                 upFrame = new[] { -1, -1, -1 };
                 keyFrame.Clear();
@@ -38,19 +34,17 @@ namespace UnityEngine
         static int PressFrame() => Frame() + (EngineLoop.inFrame ? 0 : 1);
 
         public static Vector3 mousePosition => mouse;
-        public static bool GetMouseButton(int button) => Frame() >= 0 && held[button];
         public static bool GetMouseButtonDown(int button) => Frame() == downFrame[button];
         public static bool GetMouseButtonUp(int button) => Frame() == upFrame[button];
         public static bool GetKeyDown(KeyCode key) => Frame() is int n && keyFrame.TryGetValue(key, out int f) && f == n;
-        public static bool GetKey(KeyCode key) => GetKeyDown(key);
         public static Touch[] touches => new Touch[0];
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => touches[index];
 
         /// <summary>Stand-in's own setters.</summary>
         public static void SetMousePosition(Vector3 position) => mouse = position;
-        public static void PressMouse(int button) { int f = PressFrame(); held[button] = true; downFrame[button] = f; }
-        public static void ReleaseMouse(int button) { int f = PressFrame(); held[button] = false; upFrame[button] = f; }
+        public static void PressMouse(int button) { int f = PressFrame(); downFrame[button] = f; }
+        public static void ReleaseMouse(int button) { int f = PressFrame(); upFrame[button] = f; }
         public static void PressKey(KeyCode key) => keyFrame[key] = PressFrame();
     }
 }

@@ -14,13 +14,11 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
         public Vector2 size = Vector2.one;
-        public bool flipX;
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] positions = new Vector3[2];
-        public int positionCount { get => positions.Length; set => System.Array.Resize(ref positions, value); }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
         public Vector3 GetPosition(int index) => positions[index];
     }
@@ -63,12 +61,6 @@ namespace UnityEngine
             return t.position + t.right * ((p.x - Screen.width * 0.5f) * unitsPerPixel) + t.up * ((p.y - Screen.height * 0.5f) * unitsPerPixel) + t.forward * p.z;
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Transform t = transform;
-            Vector3 d = w - t.position;
-            return new Vector3(Vector3.Dot(d, t.right) / unitsPerPixel + Screen.width * 0.5f, Vector3.Dot(d, t.up) / unitsPerPixel + Screen.height * 0.5f, Vector3.Dot(d, t.forward));
-        }
     }
 
     public static class Screen

@@ -37,7 +37,7 @@ namespace UnityEngine
         static void Mark(GameObject go)
         {
             go.isAsset = true;
-            if (EngineLoop.objects.Remove(go)) EngineLoop.assets.Add(go);
+            EngineLoop.objects.Remove(go);
             EngineLoop.dontDestroy.Remove(go);
             foreach (var c in go.components) if (c is MonoBehaviour mb) EngineLoop.behaviours.Remove(mb);
             foreach (var t in go.transform.children) Mark(t.go);

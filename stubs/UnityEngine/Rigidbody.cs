@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -22,6 +22,5 @@ namespace UnityEngine
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
 
-        public void MovePosition(Vector3 position) => transform.position = position;
     }
 }
