@@ -31,8 +31,6 @@ public class StickmanPhysicsController : MonoBehaviour, IStickmanSkeletonHolder
     [System.Serializable]
     public class GrabLimb
     {
-        public StickmanPhysicsLimb limb;
-        public HingeJoint grabJoint;
     }
 
     public delegate void LimbCollisionDamageEvent(CollisionDamageArgs args, StickmanPhysicsLimb limb);
