@@ -1,5 +1,5 @@
 /// <summary>
-/// Ads are not part of this build; the menu only checks that the manager exists.
+/// Stand-in for the ad service's manager: ads are not rebuilt here; the menu only checks that the manager exists.
 /// </summary>
 public class AdManager : SinglentonMonoBehaviour<AdManager>
 {
