@@ -50,12 +50,7 @@ public class LevelGC : GameControllerBase
         {
             SetGameState(GameState.after_gameplay);
             SetGameResult(GameResult.lose);
-
-            SinglentonMonoBehaviour<CoroutineManager>.instance.RunActionNonDeltaTime(() =>
-            {
-                CanvasManager.instance.ActivateInGameCanvas(false);
-                SinglentonMonoBehaviour<CoroutineManager>.instance.RunActionNonDeltaTime(() => CanvasManager.instance.gameResultCanvas.ShowGameResult(GetGameResult(), GetGameType()), 1.0f);
-            }, 1.0f);
+            ShowGameResult(1.0f);
         }
     }
 
@@ -68,13 +63,21 @@ public class LevelGC : GameControllerBase
             SetGameState(GameState.after_gameplay);
             SetGameResult(GameResult.win);
             SaveWin();
-
-            SinglentonMonoBehaviour<CoroutineManager>.instance.RunActionNonDeltaTime(() =>
-            {
-                CanvasManager.instance.ActivateInGameCanvas(false);
-                SinglentonMonoBehaviour<CoroutineManager>.instance.RunActionNonDeltaTime(() => CanvasManager.instance.gameResultCanvas.ShowGameResult(GetGameResult(), GetGameType()), 0.5f);
-            }, 0.5f);
+            ShowGameResult(0.5f);
         }
+    }
+
+    /// <summary>
+    /// In real time, so slow motion does not hold it up: the in-game canvas hides after the delay and
+    /// the result shows after the same delay again.
+    /// </summary>
+    private void ShowGameResult(float delay)
+    {
+        SinglentonMonoBehaviour<CoroutineManager>.instance.RunActionNonDeltaTime(() =>
+        {
+            CanvasManager.instance.ActivateInGameCanvas(false);
+            SinglentonMonoBehaviour<CoroutineManager>.instance.RunActionNonDeltaTime(() => CanvasManager.instance.gameResultCanvas.ShowGameResult(GetGameResult(), GetGameType()), delay);
+        }, delay);
     }
 
     public override void OnEnemyDeath(StickmanEnemy enemy)
@@ -146,11 +149,7 @@ public class LevelGC : GameControllerBase
     {
         base.RestartLevelHard();
 
-        UIFader.instance.StopFade();
-        SlowmotionManager.instance.StopSlowmotion();
-        GameEvents.UnregisterAllEvents();
-
-        SceneTransitionCanvas.instance.LoadScene(SceneManager.GetActiveScene().name);
+        LoadScene(SceneManager.GetActiveScene().name);
     }
 
     public override void RestartLevel()
@@ -162,11 +161,7 @@ public class LevelGC : GameControllerBase
 
         if (playerLifesCount == 0)
         {
-            UIFader.instance.StopFade();
-            SlowmotionManager.instance.StopSlowmotion();
-            GameEvents.UnregisterAllEvents();
-
-            SceneTransitionCanvas.instance.LoadScene(SceneManager.GetActiveScene().name);
+            LoadScene(SceneManager.GetActiveScene().name);
         }
         else
         {
