@@ -160,7 +160,7 @@ public class MainMenuGC : GameControllerBase
 
     public override GameType GetGameType()
     {
-        return GameType.parkour;
+        return GameType.none;
     }
 
     public override void RestartLevelHard()

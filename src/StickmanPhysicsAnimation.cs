@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Drives the ragdoll from the animation skeleton: each frame the physics limbs' hinge springs
-/// aim at the animation limbs' local angles, with a strength set by the joints frequency state.
+/// aim at the animation limbs' local angles, with the animation limbs' spring and damper.
 /// </summary>
 public class StickmanPhysicsAnimation : MonoBehaviour
 {
@@ -50,17 +50,8 @@ public class StickmanPhysicsAnimation : MonoBehaviour
         animationController.PlayJointsFrequencyAnimation(state.ToString(), crossFade);
     }
 
-    /// <summary>
-    /// Spring and damper double with each step above default_joint and halve with each step below.
-    /// </summary>
-    public float GetJointsFrequencyScale()
-    {
-        return Mathf.Pow(2f, (int)jointsFrequencyState - (int)JointsFrequencyState.default_joint);
-    }
-
     private void Update()
     {
-        float scale = GetJointsFrequencyScale();
         foreach (StickmanAnimationLimb animationLimb in animationController.animationLimbs)
         {
             HingeJoint hj = StickmanSkeletonUtils.GetPhysicsLimb(physicsController.physicsLimbs, animationLimb.GetLimbName()).hj;
@@ -70,8 +61,8 @@ public class StickmanPhysicsAnimation : MonoBehaviour
             float angle = animationLimb.GetLimbTransform().localEulerAngles.z;
             JointSpring spring = hj.spring;
             spring.targetPosition = angle > 180f ? angle - 360f : angle;
-            spring.spring = animationLimb.spring * scale;
-            spring.damper = animationLimb.damper * scale;
+            spring.spring = animationLimb.spring;
+            spring.damper = animationLimb.damper;
             hj.spring = spring;
         }
 

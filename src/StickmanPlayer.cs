@@ -102,7 +102,6 @@ public class StickmanPlayer : MonoBehaviour
         }
 
         GameEvents.FireEvent(GameEvent.on_start_gameplay);
-        GameControllerBase.instance.OnStartGameplay();
     }
 
     private void OnRunStartInput(RunStartEventParams input)

@@ -139,33 +139,34 @@ public class MenuTests
     }
 
     [Fact]
-    public void M7_MenuPlay_DeathLosesRetryResetsFinishWins()
-    {
-        Game.Start("MainMenu");
-        GameResultCanvas result = CanvasManager.instance.gameResultCanvas;
-
-        Game.Player.physicsAnimationController.physicsController.physicsLimbs[0].GetBulletDamage(new BulletDamageArgs { damage = 100 });
-        Game.Do("wait 1.5");
-        Assert.False(result.parkourLoseGroup.activeSelf);
-        Game.Do("wait 0.6");
-        Assert.True(result.parkourLoseGroup.activeSelf);
-        Game.Do("click RetryButton", "wait 0.5");
-        Assert.Equal(2, GameControllerBase.instance.playerLifesCount);
-        Assert.Equal(StickmanPlayerState.alive, Game.Player.playerState);
-        Game.Do("press JumpButton", "wait 0.3", "release JumpButton", "wait 3");
-        Assert.True(result.parkourWinGroup.activeSelf);
-    }
-
-    [Fact]
-    public void M7_RestartAtZeroLivesReloadsMenu()
+    public void M7_MenuPlay_RestartSpendsLivesDeathAndFinishHideCanvasWithoutResult()
     {
         Game.Start("MainMenu");
         GameControllerBase gc = GameControllerBase.instance;
+        GameObject inGame = CanvasManager.instance.inGameCanvasController.gameObject;
+        GameResultCanvas result = CanvasManager.instance.gameResultCanvas;
+        GameObject[] groups = { result.parkourWinGroup, result.parkourLoseGroup, result.killerWinGroup, result.killerLoseGroup };
 
-        Game.Do("click RestartButton", "click RestartButton", "wait 1");
-        Assert.Equal(1, gc.playerLifesCount);
-        Game.Do("click RestartButton", "wait 1");
+        Game.Do("press JumpButton", "wait 0.3", "release JumpButton", "wait 0.2", "click RestartButton");
+        Assert.Equal(2, gc.playerLifesCount);
+        Assert.Equal(StickmanPlayerState.alive, Game.Player.playerState);
+        Game.Do("press JumpButton", "wait 0.3", "release JumpButton", "wait 4");
+        Assert.Equal(GameResult.win, gc.GetGameResult());
+        Assert.False(inGame.activeSelf);
+        Assert.DoesNotContain(groups, g => g.activeSelf);
 
+        Game.Start("MainMenu");
+        inGame = CanvasManager.instance.inGameCanvasController.gameObject;
+        Game.Player.physicsAnimationController.physicsController.physicsLimbs[0].GetBulletDamage(new BulletDamageArgs { damage = 100 });
+        Game.Do("wait 0.9");
+        Assert.True(inGame.activeSelf);
+        Game.Do("wait 3");
+        Assert.False(inGame.activeSelf);
+        Assert.DoesNotContain(groups, g => g.activeSelf);
+
+        Game.Start("MainMenu");
+        gc = GameControllerBase.instance;
+        Game.Do("click RestartButton", "click RestartButton", "click RestartButton", "wait 1");
         Assert.False(gc);
         Assert.Equal(3, GameControllerBase.instance.playerLifesCount);
     }
