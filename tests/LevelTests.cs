@@ -94,7 +94,7 @@ public class LevelTests
         Assert.True(guard.enemyWeapon.bulletLine.gameObject.activeSelf);
         Assert.True(Game.Player.health < Game.Player.maxHealth);
 
-        guard.enemyWeapon.rb.AddForce(Vector3.up * 20, ForceMode.VelocityChange);
+        guard.enemyWeapon.rb.velocity += Vector3.up * 20;
         Game.Do("wait 0.1");
         Assert.Equal(WeaponState.broken, guard.enemyWeapon.weaponState);
         Assert.False(guard.physicsAnimation.useWeaponIK);

@@ -289,24 +289,18 @@ public class PartsTests
 
         CanvasRenderer[] renderers = Array.ConvertAll(Game.Find<UIPositioningTest>().graphics, g => g.canvasRenderer);
         Time.timeScale = 0.2f;
-        Input.PressMouse(1);
-        Game.Do("wait 0.25");
-        Input.ReleaseMouse(1);
+        Game.Do("tap 10 10 right", "wait 0.22");
         Assert.All(renderers, r => Assert.InRange(r.GetAlpha(), 0.4f, 0.6f));
         Game.Do("wait 0.3");
         Assert.All(renderers, r => Assert.Equal(0, r.GetAlpha()));
         Game.Do("tap 10 10", "wait 0.5");
         Assert.All(renderers, r => Assert.Equal(1, r.GetAlpha()));
 
+        // A click is a touch that enters, goes down, comes up and lifts over the button (its exit logs UP).
         string clicked = Game.Do("click TEMPButton");
-        Assert.True(clicked.IndexOf("DOWN") < clicked.IndexOf("UP") && clicked.Contains("DOWN"));
-        TEMPCustomButton button = Game.Find<TEMPCustomButton>();
-        PointerEventData data = new PointerEventData(EventSystem.current);
+        Assert.Equal(new[] { "ENTER", "DOWN", "UP", "UP", "clicked TEMPButton" }, clicked.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
         int from = Game.output.ToString().Length;
-        button.OnPointerEnter(data);
-        button.OnPointerExit(data);
-        data.pointerCurrentRaycast = new RaycastResult { gameObject = button.gameObject };
-        button.OnPointerExit(data);
-        Assert.Equal(new[] { "ENTER", "EXIT", "UP" }, Game.output.ToString().Substring(from).Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+        Game.Find<TEMPCustomButton>().OnPointerExit(new PointerEventData(EventSystem.current));
+        Assert.Equal("EXIT", Game.output.ToString().Substring(from).Trim());
     }
 }

@@ -6,9 +6,8 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -17,15 +16,7 @@ namespace UnityEngine
         [SerializeField] Keyframe[] m_keys = new Keyframe[0];
 
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])m_keys.Clone();
-            set { m_keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_keys, (a, b) => a.time.CompareTo(b.time)); }
-        }
-        public int length => m_keys.Length;
-        public Keyframe this[int index] => m_keys[index];
+        public AnimationCurve(params Keyframe[] keys) { m_keys = (Keyframe[])keys.Clone(); Array.Sort(m_keys, (a, b) => a.time.CompareTo(b.time)); }
 
         public float Evaluate(float time)
         {
@@ -37,11 +28,8 @@ namespace UnityEngine
             return k[k.Length - 1].value;
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            var s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, s), new Keyframe(timeEnd, valueEnd, s, 0));
-        }
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 
     [Serializable]
@@ -64,17 +52,6 @@ namespace UnityEngine
     {
         [SerializeField] GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         [SerializeField] GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-
-        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_colorKeys.Clone(); set => SetKeys(value, m_alphaKeys); }
-        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_alphaKeys.Clone(); set => SetKeys(m_colorKeys, value); }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            m_colorKeys = (GradientColorKey[])colorKeys.Clone();
-            m_alphaKeys = (GradientAlphaKey[])alphaKeys.Clone();
-            Array.Sort(m_colorKeys, (a, b) => a.time.CompareTo(b.time));
-            Array.Sort(m_alphaKeys, (a, b) => a.time.CompareTo(b.time));
-        }
 
         public Color Evaluate(float time)
         {

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        public float speed = 1f;
         readonly Dictionary<int, string> states = new Dictionary<int, string>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
@@ -15,6 +14,5 @@ namespace UnityEngine
         public string GetState(int layer) => states.TryGetValue(layer, out var s) ? s : null;
 
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
     }
 }

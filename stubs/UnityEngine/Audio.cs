@@ -6,12 +6,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public class AudioSource : Behaviour
@@ -32,8 +31,6 @@ namespace UnityEngine
             looping = loop;
             endTime = Time.unscaledTime + Duration(clip);
         }
-
-        public void Stop() { looping = false; endTime = 0f; }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {

@@ -39,28 +39,32 @@ namespace UnityEngine
                     break;
                 case "tap":
                     string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Input.SetMousePosition(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                    int button = xy.Length == 3 && xy[2] == "right" ? 1 : 0;
+                    if (xy.Length != 2 && button == 0 || !TryParse(xy[0], out float x) || !TryParse(xy[1], out float y)) { output.WriteLine("usage: tap X Y [right]"); break; }
+                    Input.SetMousePosition(new Vector3(x, y));
                     EventSystem.current.pointerOverUI = false;
-                    Input.PressMouse(0);
+                    Input.PressMouse(button);
                     EngineLoop.Frame(FrameTime);
-                    Input.ReleaseMouse(0);
+                    Input.ReleaseMouse(button);
                     EngineLoop.Frame(FrameTime);
                     output.WriteLine("tapped " + arg);
                     break;
                 case "key":
-                    if (!Enum.TryParse(arg, true, out KeyCode key)) { output.WriteLine("unknown key: " + arg); break; }
+                    if (!Enum.TryParse(arg, true, out KeyCode key) || !Enum.IsDefined(key)) { output.WriteLine("usage: key escape"); break; }
                     Input.PressKey(key);
                     EngineLoop.Frame(FrameTime);
                     output.WriteLine("key " + key);
                     break;
                 case "wait":
-                    int frames = Mathf.RoundToInt(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime);
+                    if (!TryParse(arg, out float seconds)) { output.WriteLine("usage: wait SECONDS"); break; }
+                    int frames = Mathf.RoundToInt(seconds / FrameTime);
                     for (int i = 0; i < frames; i++) EngineLoop.Frame(FrameTime);
                     output.WriteLine("waited " + arg + " s");
                     break;
                 case "show":
-                    foreach (var t in Object.FindObjectsOfType<Transform>())
-                        if (t.parent == null) Show(t, 0);
+                    var roots = Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.parent == null);
+                    foreach (var t in roots) Show(t, 0);
+                    foreach (var t in roots) if (!(t is RectTransform)) ShowWorld(t);
                     break;
                 case "quit":
                     output.WriteLine("bye");
@@ -72,8 +76,12 @@ namespace UnityEngine
             return true;
         }
 
+        static bool TryParse(string s, out float value) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+
+        /// <summary>The pointer acts as a touch on the named object: enter and down on a press, up and exit on a release.</summary>
         static void Pointer(string command, string name)
         {
+            if (name == "") { output.WriteLine("usage: " + command + " NAME"); return; }
             GameObject target = GameObject.Find(name);
             if (target == null) { output.WriteLine("no active object " + name); return; }
             EventSystem.current.pointerOverUI = true;
@@ -82,27 +90,41 @@ namespace UnityEngine
             var data = new PointerEventData(EventSystem.current)
             {
                 position = Input.mousePosition,
-                pointerCurrentRaycast = new RaycastResult { gameObject = target },
-                pointerPress = target,
-                pointerEnter = target
+                pointerCurrentRaycast = new RaycastResult { gameObject = target }
             };
+            if (command != "release")
+            {
+                Input.PressMouse(0);
+                foreach (var h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+                foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            }
+            if (command != "press")
+            {
+                Input.ReleaseMouse(0);
+                foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+                foreach (var h in target.GetComponents<IPointerExitHandler>()) h.OnPointerExit(data);
+            }
             Button button = target.GetComponent<Button>();
-            if (command == "click" && button != null && button.interactable && button.enabled)
+            if (command == "click" && button != null && button.enabled)
             {
                 button.onClick.Invoke();
                 output.WriteLine("clicked button " + name);
             }
-            else
-            {
-                if (command == "press") Input.PressMouse(0);
-                if (command == "release") Input.ReleaseMouse(0);
-                if (command != "release")
-                    foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-                if (command != "press")
-                    foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-                output.WriteLine((command == "click" ? "clicked " : command == "press" ? "pressed " : "released ") + name);
-            }
+            else output.WriteLine((command == "click" ? "clicked " : command == "press" ? "pressed " : "released ") + name);
             EngineLoop.Frame(FrameTime);
+        }
+
+        /// <summary>Prints a world object with its position: for a body of rigidbodies (a stickman), their mean position.</summary>
+        static void ShowWorld(Transform t)
+        {
+            Vector3 position = t.position;
+            var bodies = t.GetComponentsInChildren<Rigidbody>();
+            if (bodies.Length > 0)
+            {
+                position = Vector3.zero;
+                foreach (var b in bodies) position += b.transform.position / bodies.Length;
+            }
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.0}, {2:0.0})", t.name, position.x, position.y));
         }
 
         /// <summary>Prints the active UI objects (those with a RectTransform) under t, indented by depth.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for Unity's EventSystem and pointer events: the console host sets whether the pointer is over UI
-// and calls the pointer handlers itself.
+// and sends pointer enter, down, up and exit to the object it clicks, presses or releases, as a touch would.
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
@@ -36,11 +36,8 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public Vector2 position;
-        public InputButton button;
         public RaycastResult pointerCurrentRaycast;
-        public GameObject pointerPress, pointerEnter;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
@@ -49,5 +46,4 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }

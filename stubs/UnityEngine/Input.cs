@@ -1,11 +1,11 @@
-// Stand-in for Unity's Input: mouse, keys and touches as the console host and tests set them.
+// Stand-in for Unity's Input: mouse position, mouse buttons and keys as the console host and tests set them; no touches.
 // A press or release made between frames belongs to the next frame, one made during a frame to that frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Escape = 27 }
+    public enum TouchPhase { Ended, Canceled }
 
     public struct Touch
     {

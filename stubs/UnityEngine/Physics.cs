@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         internal virtual float sphereRadius => 0f;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal bool live => enabled && gameObject.activeInHierarchy;
@@ -33,8 +32,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
     }
 
     public struct LayerMask
@@ -60,14 +57,12 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts = new ContactPoint[0];
-        public Collision() { }
         public Collision(Collider collider, Vector3 relativeVelocity, params ContactPoint[] contacts)
         {
             this.collider = collider; this.relativeVelocity = relativeVelocity; this.contacts = contacts;
         }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null;
-        public Transform transform => gameObject != null ? gameObject.transform : null;
     }
 
     public static class Physics
@@ -125,7 +120,7 @@ namespace UnityEngine
             {
                 Rigidbody rb = j.GetComponent<Rigidbody>(), other = j.connectedBody;
                 if (j.broken || rb == null || other == null) continue;
-                if (rb.mass * (rb.velocity - other.velocity).magnitude / dt > j.breakForce)
+                if (rb.mass * (rb.velocity - other.velocity).magnitude / Time.unscaledDeltaTime > j.breakForce)
                 {
                     j.broken = true;
                     j.gameObject.SendMessage("OnJointBreak", j.breakForce, SendMessageOptions.DontRequireReceiver);
@@ -141,7 +136,7 @@ namespace UnityEngine
                 if (!rb.isKinematic) rb.transform.position += rb.velocity * dt;
 
             var live = new List<(Collider c, Rigidbody rb, Vector3 pos)>();
-            foreach (var c in Object.FindObjectsOfType<Collider>()) if (c.live && !c.isTrigger) live.Add((c, c.attachedRigidbody, c.transform.position));
+            foreach (var c in Object.FindObjectsOfType<Collider>()) if (c.live) live.Add((c, c.attachedRigidbody, c.transform.position));
             var now = new HashSet<(Collider, Collider)>();
             var messages = new List<(Collider, Collider, string)>();
             for (int i = 0; i < live.Count; i++)

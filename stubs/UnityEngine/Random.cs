@@ -13,7 +13,6 @@ namespace UnityEngine
             maxExclusive > minInclusive ? (int)(minInclusive + rng.NextInt64((long)maxExclusive - minInclusive))
             : maxExclusive < minInclusive ? (int)(minInclusive - rng.NextInt64((long)minInclusive - maxExclusive)) : minInclusive;
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)rng.NextDouble() * (maxInclusive - minInclusive);
-        public static float value => (float)rng.NextDouble();
         public static Vector2 insideUnitCircle
         {
             get

@@ -11,7 +11,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
         public Vector2 size = Vector2.one;
     }
@@ -26,14 +25,10 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float startSize = 1f, startSpeed = 5f;
-        public bool isPlaying { get; private set; }
-        public void Play(bool withChildren = true) => isPlaying = true;
-        public void Stop(bool withChildren = true) => isPlaying = false;
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The first active enabled camera tagged MainCamera, else the first active enabled one.</summary>

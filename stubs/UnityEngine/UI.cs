@@ -15,7 +15,6 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(CanvasRenderer))]
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
@@ -71,7 +70,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public bool interactable = true;
     }
 
     public class CanvasScaler : MonoBehaviour

@@ -1,11 +1,10 @@
-// Stand-in for Unity's VideoPlayer: keeps the url and whether it plays; no video is decoded.
+// Stand-in for Unity's VideoPlayer: keeps the url; Play and Stop do nothing, as no video is decoded.
 namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
     {
         public string url;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 }
