@@ -144,8 +144,12 @@ public class MenuTests
         Game.Start("MainMenu");
         GameControllerBase gc = GameControllerBase.instance;
         GameObject inGame = CanvasManager.instance.inGameCanvasController.gameObject;
-        GameResultCanvas result = CanvasManager.instance.gameResultCanvas;
-        GameObject[] groups = { result.parkourWinGroup, result.parkourLoseGroup, result.killerWinGroup, result.killerLoseGroup };
+        // Read from the scene that runs now: each Game.Start builds a new result canvas.
+        bool ResultShows()
+        {
+            GameResultCanvas result = CanvasManager.instance.gameResultCanvas;
+            return result.parkourWinGroup.activeSelf || result.parkourLoseGroup.activeSelf || result.killerWinGroup.activeSelf || result.killerLoseGroup.activeSelf;
+        }
 
         Game.Do("press JumpButton", "wait 0.3", "release JumpButton", "wait 0.2", "click RestartButton");
         Assert.Equal(2, gc.playerLifesCount);
@@ -153,7 +157,7 @@ public class MenuTests
         Game.Do("press JumpButton", "wait 0.3", "release JumpButton", "wait 4");
         Assert.Equal(GameResult.win, gc.GetGameResult());
         Assert.False(inGame.activeSelf);
-        Assert.DoesNotContain(groups, g => g.activeSelf);
+        Assert.False(ResultShows());
 
         Game.Start("MainMenu");
         inGame = CanvasManager.instance.inGameCanvasController.gameObject;
@@ -162,7 +166,7 @@ public class MenuTests
         Assert.True(inGame.activeSelf);
         Game.Do("wait 3");
         Assert.False(inGame.activeSelf);
-        Assert.DoesNotContain(groups, g => g.activeSelf);
+        Assert.False(ResultShows());
 
         Game.Start("MainMenu");
         gc = GameControllerBase.instance;
