@@ -162,6 +162,7 @@ public class EffectsManager : SinglentonMonoBehaviour<EffectsManager>
     {
         if (sounds.ContainsKey(name) && Time.time > soundsPlayDelays[name] + timeDelay)
         {
+            soundsPlayDelays[name] = Time.time;
             SoundPlayerInstance soundPlayer = SinglentonMonoBehaviour<UnityPoolManager>.instance.PopOrCreate<SoundPlayerInstance>(soundInstnacePrefab);
             soundPlayer.PlaySoundOnce(sounds[name], s);
             return soundPlayer;

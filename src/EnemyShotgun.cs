@@ -41,9 +41,8 @@ public class EnemyShotgun : EnemyWeapon {
                 for (int i = 0; i < bulletsCount; i++) {
 
                     // Spreads pellets evenly across the cone, e.g. 15 degrees and 4 pellets give
-                    // -7.5, -2.5, 2.5, 7.5. With bulletsCount of 1 this divides zero by zero and
-                    // the angle is NaN.
-                    float angle = Mathf.Lerp(-shotSpreadAngle * 0.5f,shotSpreadAngle * 0.5f,(float)i / (bulletsCount - 1));
+                    // -7.5, -2.5, 2.5, 7.5. A single pellet flies straight ahead.
+                    float angle = Mathf.Lerp(-shotSpreadAngle * 0.5f,shotSpreadAngle * 0.5f,bulletsCount > 1 ? (float)i / (bulletsCount - 1) : 0.5f);
 
                     // Rotates about Z only, keeping pellets in the 2D plane.
                     Vector3 dir = Quaternion.Euler(0, 0, angle) * shootPoint.right;

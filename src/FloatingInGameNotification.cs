@@ -88,7 +88,7 @@ public class FloatingInGameNotification : MonoBehaviour
             // position.
             if(diff.sqrMagnitude > maxDistance*maxDistance)
             {
-                icon.position = Vector3.Lerp(icon.position, targetPos - ((targetPos - icon.position).normalized * maxDistance), Time.deltaTime * 7f);
+                icon.position = Vector3.Lerp(icon.position, targetPos - ((targetPos - icon.position).normalized * maxDistance), Time.deltaTime * iconMoveSpeed);
 
                  iconPos = icon.position + lineAnchorOffset;
                  diff = targetPos - iconPos;

@@ -7,7 +7,7 @@ public static class HingeJointUtils
     /// </summary>
     public static HingeJointSettingsHolder GetSettings(HingeJoint hj)
     {
-        HingeJointSettingsHolder holder = new HingeJointSettingsHolder();
+        HingeJointSettingsHolder holder = ScriptableObject.CreateInstance<HingeJointSettingsHolder>();
         holder.anchor = hj.anchor;
         holder.angle = hj.angle;
         holder.autoConfigureConnectedAnchor = hj.autoConfigureConnectedAnchor;

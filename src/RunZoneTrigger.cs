@@ -170,7 +170,7 @@ public class RunZoneTrigger : MonoBehaviour
     private void DrawArrow()
     {
         //Smooth the target angle
-        currentDirectionAngle = Mathf.SmoothDamp(currentDirectionAngle, targetDirectionAngle, ref directionAngleSmoothDamp, directionAngleSmoothTime * Time.deltaTime);
+        currentDirectionAngle = Mathf.SmoothDamp(currentDirectionAngle, targetDirectionAngle, ref directionAngleSmoothDamp, directionAngleSmoothTime, Mathf.Infinity, Time.unscaledDeltaTime);
 
         //Draw the jump direction
         StickmanSkeletonLimb skeletonSpine = StickmanSkeletonUtils.GetSkeletonLimb(
@@ -185,8 +185,9 @@ public class RunZoneTrigger : MonoBehaviour
         runJumpDirectionArrow.SetArrowDirection(direction);
     }
 
-    public void OnJumpDirectionChoose(float progress)
+    public void OnJumpDirectionChoose(float angle)
     {
+        currentDirectionAngle = targetDirectionAngle = angle;
         forcedSlowmotionStop = true;
     }
 

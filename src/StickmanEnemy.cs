@@ -260,8 +260,8 @@ public class StickmanEnemy : MonoBehaviour
         // chanceToSplitLimbs; 0 never splits and 1 always does.
         if (UnityEngine.Random.Range(0f, 1f) >= 1f - this.chanceToSplitLimbs)
         {
-            // With 10 limbs and splitLimbsPercent 0.7, amountToBreak is 7, so 7 indices are
-            // removed from the candidate list and the remaining 3 lose their hinge joints.
+            // With 10 limbs and splitLimbsPercent 0.7, amountToBreak is 7, so 3 indices are
+            // removed from the candidate list and the remaining 7 lose their hinge joints.
             int amountToBreak = Mathf.RoundToInt(Mathf.Clamp(hjNums * splitLimbsPercent, 0, hjNums));
 
             List<int> hjToBreak = new List<int>();
@@ -269,7 +269,7 @@ public class StickmanEnemy : MonoBehaviour
             {
                 hjToBreak.Add(i);
             }
-            for (int i = 0; i < amountToBreak; i++)
+            for (int i = 0; i < hjNums - amountToBreak; i++)
             {
                 // The upper bound shrinks by one each pass because the list loses one element each
                 // pass; the exclusive bound keeps every index in range.

@@ -34,13 +34,10 @@ public class UIHealthbar : MonoBehaviour
             }
             else
             {
-                // The smoothing time is multiplied by deltaTime, so it shrinks with frame time,
-                // not a fixed 0.3 seconds.
-                value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime * Time.deltaTime);
+                value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime);
                 healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x * value, startSizeDelta.y);
-                // Below 0.01 the strip image is hidden; nothing here turns it back on.
-                if (value < 0.01f)
-                    healthbarStrip.GetComponent<Image>().enabled = false;
+                // Below 0.01 the strip image is hidden, and shown again once the value climbs back.
+                healthbarStrip.GetComponent<Image>().enabled = value >= 0.01f;
             }
         }
     }
@@ -50,6 +47,7 @@ public class UIHealthbar : MonoBehaviour
         calculate = false;
         value = _value;
         healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x * value, startSizeDelta.y);
+        healthbarStrip.GetComponent<Image>().enabled = value >= 0.01f;
     }
 
     public void SetValue(float _value)

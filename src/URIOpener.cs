@@ -9,13 +9,13 @@ public static class URIOpener
     /// </summary>
     public static void OpenURI(string url)
     {
-        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-        AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", url);
-        AndroidJavaClass intentObject = new AndroidJavaClass("android.content.Intent");
-        AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", 
+        using AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+        using AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", url);
+        using AndroidJavaClass intentObject = new AndroidJavaClass("android.content.Intent");
+        using AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", 
             intentObject.GetStatic<string>("ACTION_VIEW"), uriObject);
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intent);
     }
 }

@@ -39,9 +39,7 @@ public class WorldHealthbar : MonoBehaviour
       }
       else
       {
-        // smoothTime is scaled by deltaTime, so at 60 fps the effective damping time is about 0.3
-        // × 0.0167 ≈ 0.005 s.
-        value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime * Time.deltaTime);
+        value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime);
         t.localScale = new Vector2(startLocalScale.x * value, startLocalScale.y);
       }
     }

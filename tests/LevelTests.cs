@@ -51,14 +51,14 @@ public class LevelTests
         Assert.Equal(SlowmotionManager.SlowmotionState.duration, SlowmotionManager.instance.state);
         Assert.True(arrow.gameObject.activeSelf);
         float angle = arrow.eulerAngles.z;
-        Game.Do("press RotateLeft", "wait 1", "release RotateLeft");
+        Game.Do("press RotateLeft", "wait 1", "release RotateLeft", "wait 0.5");
         Assert.True(arrow.eulerAngles.z > angle + 0.3f);
         angle = arrow.eulerAngles.z;
-        Game.Do("press RotateRight", "wait 1", "release RotateRight");
+        Game.Do("press RotateRight", "wait 1", "release RotateRight", "wait 0.5");
         Assert.True(arrow.eulerAngles.z < angle - 0.3f);
 
-        Vector3 velocity = arrow.right * Game.Player.jumpForceFactor;
-        Game.Do("click DirectionButton");
+        Game.Do("press DirectionButton", "wait 0.1", "release DirectionButton");
+        Vector3 velocity = Quaternion.Euler(0, 0, Game.Find<RunJumpDirectionButton>().angle) * Vector3.right * Game.Player.jumpForceFactor;
         Assert.Equal(RunZoneTrigger.RunZoneState.zone_left, zone.state);
         Assert.False(arrow.gameObject.activeSelf);
         AssertNear(velocity, PlayerLimbs[0].rb.velocity, 0.05f);
@@ -350,7 +350,7 @@ public class LevelTests
         Drop(1);
         limb.GetOtherDamage(new OtherDamageArgs { type = typeof(ExplosionDamageArgs), argValue = new ExplosionDamageArgs { damage = 0.002f } });
         Drop(1);
-        Game.Do("wait 0.5");
+        Game.Do("wait 1.5");
         Assert.Equal(health / enemy.maxHealth, enemy.healthbar.value, 1);
 
         IDamageable playerLimb = PlayerLimbs[0];

@@ -37,6 +37,7 @@ public class PartsTests
         Game.Do("wait 0.2");
         Assert.False(once.gameObject.activeSelf);
         Assert.Same(once, fx.PlaySoundOnce("impact_1", new SoundPlaySettings()));
+        Assert.Null(fx.PlaySoundOnce("impact_1", new SoundPlaySettings(), 0.5f));
         Assert.Null(fx.PlaySoundOnce("no-such-sound", new SoundPlaySettings()));
         Assert.True(fx.PlaySoundLoop("scream_0", new SoundPlaySettings()).audioSource.loop);
 
@@ -203,14 +204,17 @@ public class PartsTests
 
         ui.SetValue(0.5f);
         Assert.Equal(100, ui.healthbarStrip.sizeDelta.x);
-        Game.Do("wait 0.1");
-        Assert.Equal(50, ui.healthbarStrip.sizeDelta.x, 0);
+        Game.Do("wait 1.5");
+        Assert.InRange(ui.healthbarStrip.sizeDelta.x, 49, 51);
         Assert.Equal(100, ui.healthbarStrip.sizeDelta.y);
         ui.SetValueHard(0.2f);
         Assert.Equal(20, ui.healthbarStrip.sizeDelta.x, 3);
         ui.SetValue(-1);
-        Game.Do("wait 0.1");
+        Game.Do("wait 1.5");
         Assert.False(ui.healthbarStrip.GetComponent<Image>().enabled);
+        ui.SetValue(1);
+        Game.Do("wait 1.5");
+        Assert.True(ui.healthbarStrip.GetComponent<Image>().enabled);
 
         StickmanEnemy enemy = Game.Find<StickmanEnemy>();
         WorldHealthbar world = enemy.healthbar;
@@ -219,8 +223,8 @@ public class PartsTests
         Assert.Equal(1, world.transform.localScale.x, 3);
         world.SetValue(0.25f);
         world.followTarget.position += Vector3.right * 2;
-        Game.Do("wait 0.1");
-        Assert.Equal(0.25f, world.transform.localScale.x, 2);
+        Game.Do("wait 1.5");
+        Assert.InRange(world.transform.localScale.x, 0.24f, 0.26f);
         Assert.Equal(world.followTarget.position.x - 0.5f, world.transform.position.x, 3);
         Assert.Equal(world.transform.position, world.healthbarBackground.position);
     }

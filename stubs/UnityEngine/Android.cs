@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         /// <summary>Stand-in's own: the URIs of every activity started, in order.</summary>
         public static List<string> startedActivities = new List<string>();
@@ -16,6 +16,8 @@ namespace UnityEngine
             this.className = className;
             this.args = args;
         }
+
+        public void Dispose() { }
 
         public override string ToString() => className == "android.net.Uri" ? (string)args[0] : className;
 

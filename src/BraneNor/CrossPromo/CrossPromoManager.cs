@@ -118,7 +118,7 @@ namespace BraneNor.CrossPromo{
 				if(File.Exists(localFileURL))
 					File.Delete(localFileURL);
 
-				FileStream file = new FileStream (localFileURL, FileMode.OpenOrCreate);
+				using FileStream file = new FileStream (localFileURL, FileMode.OpenOrCreate);
 
 				XmlWriterSettings settings = new XmlWriterSettings ();
 				settings.Indent = true;
@@ -126,7 +126,7 @@ namespace BraneNor.CrossPromo{
 				settings.NewLineChars = "\r\n";
 				settings.NewLineHandling = NewLineHandling.Replace;
 				settings.Encoding = Encoding.UTF8;
-				XmlWriter xmlWriter = XmlWriter.Create (file,settings);
+				using XmlWriter xmlWriter = XmlWriter.Create (file,settings);
 
 				XmlDocument xmlDoc = new XmlDocument ();
 				xmlDoc.XmlResolver = null;
@@ -149,7 +149,7 @@ namespace BraneNor.CrossPromo{
 					if(File.Exists(localAppURL))
 						File.Delete(localAppURL);
 				
-					FileStream appFile = new FileStream (localAppURL, FileMode.OpenOrCreate);
+					using FileStream appFile = new FileStream (localAppURL, FileMode.OpenOrCreate);
 
 					settings = new XmlWriterSettings ();
 					settings.Indent = true;
@@ -157,7 +157,7 @@ namespace BraneNor.CrossPromo{
 					settings.NewLineChars = "\r\n";
 					settings.NewLineHandling = NewLineHandling.Replace;
 					settings.Encoding = Encoding.UTF8;
-					XmlWriter appXmlWriter = XmlWriter.Create (appFile,settings);
+					using XmlWriter appXmlWriter = XmlWriter.Create (appFile,settings);
 
 					XmlDocument appXmlDoc = new XmlDocument ();
 					appXmlDoc.XmlResolver = null;
@@ -195,7 +195,7 @@ namespace BraneNor.CrossPromo{
 				IgnoreWhitespace = true
 			};
 
-			XmlReader reader = XmlReader.Create (xmlLoadURL, settings);
+			using XmlReader reader = XmlReader.Create (xmlLoadURL, settings);
 			currentCrossPromoApp = (CrossPromoApp)xmlSerializer.Deserialize (reader);
 			reader.Close ();
 		}
@@ -210,7 +210,7 @@ namespace BraneNor.CrossPromo{
 				IgnoreWhitespace = true
 			};
 
-			XmlReader reader = XmlReader.Create (xmlLoadURL, settings);
+			using XmlReader reader = XmlReader.Create (xmlLoadURL, settings);
 			currentCrossPromoFtpManager = (CrossPromoFtpManager)xmlSerializer.Deserialize (reader);
 			reader.Close ();
 
