@@ -59,12 +59,12 @@ public class MenuLevelButtonsGroup : MonoBehaviour
         {
             // Any levelType other than 0 or 1 reads an empty key, which falls through to the
             // default 0 and shows locked.
-            var currentSegmentPath =
+            var levelProgressKey =
                 levelType == 0 ? SerializedGameData.instance.GetParkourFormat(i) :
                 levelType == 1 ? SerializedGameData.instance.GetKillerFormat(i) : String.Empty;
             // Stored values other than 0, 1 or 2 match no case and leave the button's state
             // unchanged.
-            switch (PlayerPrefs.GetInt(currentSegmentPath, 0))
+            switch (PlayerPrefs.GetInt(levelProgressKey, 0))
             {
                 case 0:
                     group.buttons[i]

@@ -240,18 +240,18 @@ public class RunZoneTrigger : MonoBehaviour
 
     private bool IsAllTargetsDetected()
     {
-        bool flag = true;
+        bool allDetected = true;
 
         for(int i = 0; i < detectedTargets.Length; i++)
         {
             if(!detectedTargets[i])
             {
-                flag = false;
+                allDetected = false;
                 break;
             }
         }
 
-        return flag;
+        return allDetected;
     }
 
     /// <summary>

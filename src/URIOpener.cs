@@ -11,9 +11,9 @@ public static class URIOpener
     {
         using AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         using AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", url);
-        using AndroidJavaClass intentObject = new AndroidJavaClass("android.content.Intent");
+        using AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         using AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", 
-            intentObject.GetStatic<string>("ACTION_VIEW"), uriObject);
+            intentClass.GetStatic<string>("ACTION_VIEW"), uriObject);
         using AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         using AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intent);

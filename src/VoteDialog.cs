@@ -24,17 +24,17 @@ public class VoteDialog : MonoBehaviour
 	/// </summary>
 	public void FadeAlpha(bool inOrOut, GameObject targetRoot = null, CanvasRenderer[] exceptions = null)
 	{
-		var _uiFsystem = SinglentonMonoBehaviour<UIFader>.instance;
+		var uiFader = SinglentonMonoBehaviour<UIFader>.instance;
 
-		var _fadeSettings = new FadeSettings();
-		_fadeSettings.fadeGroupRoot = targetRoot != null ? targetRoot : gameObject;
-		_fadeSettings.startAlpha = inOrOut ? 0 : 1;
-		_fadeSettings.endAlpha = inOrOut ? 1 : 0;
-		_fadeSettings.fadeTime = inOrOut ? UIFader.standartFadeInTime : 0.3f;
-		_fadeSettings.fadeExceptions = exceptions != null ? exceptions : fadeExceptions;
-		_fadeSettings.activateRoot = inOrOut;
+		var fadeSettings = new FadeSettings();
+		fadeSettings.fadeGroupRoot = targetRoot != null ? targetRoot : gameObject;
+		fadeSettings.startAlpha = inOrOut ? 0 : 1;
+		fadeSettings.endAlpha = inOrOut ? 1 : 0;
+		fadeSettings.fadeTime = inOrOut ? UIFader.standartFadeInTime : 0.3f;
+		fadeSettings.fadeExceptions = exceptions != null ? exceptions : fadeExceptions;
+		fadeSettings.activateRoot = inOrOut;
 
-		_uiFsystem.Fade(_fadeSettings);
+		uiFader.Fade(fadeSettings);
 	}
 
 	public bool PlayerHasVoted()

@@ -168,10 +168,10 @@ namespace BraneNor.CrossPromo{
         }
 
 		public void OpenURI(string url){
-			using AndroidJavaClass intentClass = new AndroidJavaClass("android.net.Uri");
-			using AndroidJavaObject uri = intentClass.CallStatic<AndroidJavaObject>("parse", url);
-			using AndroidJavaClass intentClass1 = new AndroidJavaClass("android.content.Intent");
-			using AndroidJavaObject intent=new AndroidJavaObject("android.content.Intent", intentClass1.GetStatic<string>("ACTION_VIEW"),uri);
+			using AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+			using AndroidJavaObject uri = uriClass.CallStatic<AndroidJavaObject>("parse", url);
+			using AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+			using AndroidJavaObject intent=new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<string>("ACTION_VIEW"),uri);
 			using AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			using AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 			currentActivity.Call("startActivity", intent);
