@@ -85,9 +85,9 @@ public class MenuCanvas : MonoBehaviour
     /// </summary>
     public void HandleButtonClick(int id, int type)
     {
-        if (type == 0)
+        if (type == SerializedGameData.parkourLevelType)
         {
-            if (PlayerPrefs.GetInt(SerializedGameData.instance.GetParkourFormat(id), 0) > 0) //if level complete
+            if (PlayerPrefs.GetInt(SerializedGameData.instance.GetParkourFormat(id), 0) > SerializedGameData.lockedLevel) //if level unlocked
             {
                 // Fades, slow motion, event handlers and coroutines are stopped before loading, so
                 // none of them carries into the new scene.
@@ -99,9 +99,9 @@ public class MenuCanvas : MonoBehaviour
                 SceneTransitionCanvas.instance.LoadScene("Parkour_" + id);
             }
         }
-        else if (type == 1)
+        else if (type == SerializedGameData.killerLevelType)
         {
-            if (PlayerPrefs.GetInt(SerializedGameData.instance.GetKillerFormat(id), 0) > 0) //if level complete
+            if (PlayerPrefs.GetInt(SerializedGameData.instance.GetKillerFormat(id), 0) > SerializedGameData.lockedLevel) //if level unlocked
             {
                 SinglentonMonoBehaviour<UIFader>.instance.StopFade();
                 SinglentonMonoBehaviour<SlowmotionManager>.instance.StopSlowmotion();

@@ -47,36 +47,36 @@ public class MenuLevelButtonsGroup : MonoBehaviour
     {
         // The first level of both modes is forced to unlocked, so a fresh save never shows every
         // level locked.
-        if (PlayerPrefs.GetInt(SerializedGameData.instance.GetKillerFormat(0), 0) == 0)
+        if (PlayerPrefs.GetInt(SerializedGameData.instance.GetKillerFormat(0), 0) == SerializedGameData.lockedLevel)
         {
-            PlayerPrefs.SetInt(SerializedGameData.instance.GetKillerFormat(0), 1);
+            PlayerPrefs.SetInt(SerializedGameData.instance.GetKillerFormat(0), SerializedGameData.unlockedLevel);
         }
-        if (PlayerPrefs.GetInt(SerializedGameData.instance.GetParkourFormat(0), 0) == 0)
+        if (PlayerPrefs.GetInt(SerializedGameData.instance.GetParkourFormat(0), 0) == SerializedGameData.lockedLevel)
         {
-            PlayerPrefs.SetInt(SerializedGameData.instance.GetParkourFormat(0), 1);
+            PlayerPrefs.SetInt(SerializedGameData.instance.GetParkourFormat(0), SerializedGameData.unlockedLevel);
         }
         for (int i = 0; i < group.buttons.Count; i++)
         {
             // Any levelType other than 0 or 1 reads an empty key, which falls through to the
             // default 0 and shows locked.
             var levelProgressKey =
-                levelType == 0 ? SerializedGameData.instance.GetParkourFormat(i) :
-                levelType == 1 ? SerializedGameData.instance.GetKillerFormat(i) : String.Empty;
+                levelType == SerializedGameData.parkourLevelType ? SerializedGameData.instance.GetParkourFormat(i) :
+                levelType == SerializedGameData.killerLevelType ? SerializedGameData.instance.GetKillerFormat(i) : String.Empty;
             // Stored values other than 0, 1 or 2 match no case and leave the button's state
             // unchanged.
             switch (PlayerPrefs.GetInt(levelProgressKey, 0))
             {
-                case 0:
+                case SerializedGameData.lockedLevel:
                     group.buttons[i]
                         .GetComponent<MenuLevelButton>()
                         .SetState(MenuLevelButtonState.locked);
                     break;
-                case 1:
+                case SerializedGameData.unlockedLevel:
                     group.buttons[i]
                         .GetComponent<MenuLevelButton>()
                         .SetState(MenuLevelButtonState.unlocked);
                     break;
-                case 2:
+                case SerializedGameData.completedLevel:
                     group.buttons[i]
                         .GetComponent<MenuLevelButton>()
                         .SetState(MenuLevelButtonState.completed);

@@ -57,8 +57,8 @@ public class MenuTests
     public void M3_LevelButtons_StatesFromSavedProgressAndGridPositions()
     {
         Game.Start("MainMenu");
-        PlayerPrefs.SetInt(SerializedGameData.instance.GetParkourFormat(0), 2);
-        PlayerPrefs.SetInt(SerializedGameData.instance.GetParkourFormat(1), 1);
+        PlayerPrefs.SetInt(SerializedGameData.instance.GetParkourFormat(0), SerializedGameData.completedLevel);
+        PlayerPrefs.SetInt(SerializedGameData.instance.GetParkourFormat(1), SerializedGameData.unlockedLevel);
 
         Game.Do("click ParkourButton");
 
@@ -90,7 +90,7 @@ public class MenuTests
     public void M4_KillerButtons_LoadCompletedLevelIgnoreLocked()
     {
         Game.Start("MainMenu");
-        PlayerPrefs.SetInt(SerializedGameData.instance.GetKillerFormat(2), 2);
+        PlayerPrefs.SetInt(SerializedGameData.instance.GetKillerFormat(2), SerializedGameData.completedLevel);
 
         Game.Do("click KillerButton", "click KillerLevel2", "wait 1");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
