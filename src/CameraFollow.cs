@@ -186,7 +186,6 @@ public class CameraFollow : MonoBehaviour
         float t = 0;
         float speed = 1 / currentRunningSettings.inTransitionTime;
         Vector3 startPosition = tr.position;
-        Vector3 _startPosition = startPosition;
 
         yield return new WaitForSeconds(currentRunningSettings.delayBeforeFollow);
 

@@ -40,7 +40,7 @@ public class InputManager : SinglentonMonoBehaviour<InputManager>
             // Reading defaultCanvasScaler here is what fills the ratio field lazily.
             if(_defaultCanvasScaler == null)
             {
-                var go = defaultCanvasScaler.gameObject;
+                _ = defaultCanvasScaler;
             }
             return _canvasToScreenModifier;
         }

@@ -68,7 +68,7 @@ public class MainMenuGC : GameControllerBase
         Vector3 spawnPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // Flattening to z = 0 keeps props on the 2D gameplay plane whatever the camera's depth.
         spawnPos.z = 0;
-        Transform createdObject = Instantiate(randomSpawnables[rnd], spawnPos, Quaternion.identity);
+        Instantiate(randomSpawnables[rnd], spawnPos, Quaternion.identity);
 
         // The spawn hint is hidden on the first spawn and the flag is persisted, so the hint never
         // reappears on later launches.

@@ -136,7 +136,6 @@ public class RunZoneTrigger : MonoBehaviour
                     Vector3 tempPosition = detectionTargets[i].position;
                     if (tempPosition.x > zoneStart.position.x)
                     {
-                        tempPosition = detectionTargets[i].position;
                         if (tempPosition.x < zoneEnd.position.x)
                         {
                             detectedTargets[i] = true;
@@ -268,7 +267,6 @@ public class RunZoneTrigger : MonoBehaviour
             tempPosition = detectionTargets[i].position;
             if (tempPosition.x > zoneStart.position.x)
             {
-                tempPosition = detectionTargets[i].position;
                 if (tempPosition.x < zoneEnd.position.x)
                 {
                     count++;

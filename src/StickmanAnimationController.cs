@@ -111,11 +111,10 @@ public class StickmanAnimationController : MonoBehaviour, IStickmanSkeletonHolde
 
         float minAngle = 0f;
         float maxAngle = 90f;
-        float inp = angle;
-        inp = Mathf.Clamp(inp, minAngle, maxAngle);
+        angle = Mathf.Clamp(angle, minAngle, maxAngle);
         // The angle is clamped to 0 to 90 degrees and scaled to 0 to 1, so 45 degrees gives 0.5
         // and any negative angle gives 0.
-        float result = Mathf.Clamp01(inp / (maxAngle - minAngle));
+        float result = Mathf.Clamp01(angle / (maxAngle - minAngle));
 
         animator.SetFloat("JumpFromPositionDirection", result);
     }

@@ -118,7 +118,6 @@ public class StickmanWeaponIK : MonoBehaviour
         // A fresh dictionary each run means the gizmos show only the latest resolution.
         debugSpheres = new Dictionary<Transform, Color>();
         StickmanPhysicsController physicsController = targetPlayer.physicsAnimationController.physicsController;
-        List<Transform> visibleTransform = new List<Transform>();
         List<StickmanPhysicsLimb> visiblePhysicsLimb = new List<StickmanPhysicsLimb>();
 
         for (int i = 0; i < physicsController.physicsLimbs.Length; i++)
