@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using static UnityEngine.GraphicsBuffer;
 
 
 public class EnemyShotgun : EnemyWeapon {
@@ -49,7 +48,7 @@ public class EnemyShotgun : EnemyWeapon {
 
                     RaycastHit hit;
 
-                    if (Physics.Raycast(shootPoint.position, dir, out hit, maxShootRadius,(int)shootLayerMask)) {
+                    if (Physics.Raycast(shootPoint.position, dir, out hit, maxShootRadius,shootLayerMask)) {
 
                         GameObject hitObject = hit.collider.gameObject;
 

@@ -140,14 +140,14 @@ public class StickmanEnemy : MonoBehaviour
     {
         // These unsubscriptions match the subscriptions in HandleEvents; the game event registered
         // there is not removed here.
-        physicsAnimation.physicsController.OnLimbCollision -= new LimbCollisionEvent(OnLimbCollision);
+        physicsAnimation.physicsController.OnLimbCollision -= OnLimbCollision;
         if (enemyWeapon != null)
         {
-            enemyWeapon.OnWeaponJointBreak -= new EnemyWeapon.WeaponJointBreakEvent(OnWeaponJointBreak);
+            enemyWeapon.OnWeaponJointBreak -= OnWeaponJointBreak;
         }
-        physicsAnimation.physicsController.OnLimbCollisionDamage -= new StickmanPhysicsController.LimbCollisionDamageEvent(OnLimbCollisionDamage);
-        physicsAnimation.physicsController.OnLimbBulletDamage -= new StickmanPhysicsController.LimbBulletDamageEvent(OnLimbBulletDamage);
-        physicsAnimation.physicsController.OnLimbOtherDamage -= new StickmanPhysicsController.LimbOtherDamageEvent(OnLimbOtherDamage);
+        physicsAnimation.physicsController.OnLimbCollisionDamage -= OnLimbCollisionDamage;
+        physicsAnimation.physicsController.OnLimbBulletDamage -= OnLimbBulletDamage;
+        physicsAnimation.physicsController.OnLimbOtherDamage -= OnLimbOtherDamage;
     }
     private void OnHealthChange()
     {
@@ -177,14 +177,14 @@ public class StickmanEnemy : MonoBehaviour
     }
     private void HandleEvents()
     {
-        physicsAnimation.physicsController.OnLimbCollisionDamage += new StickmanPhysicsController.LimbCollisionDamageEvent(OnLimbCollisionDamage);
-        physicsAnimation.physicsController.OnLimbBulletDamage += new StickmanPhysicsController.LimbBulletDamageEvent(OnLimbBulletDamage);
-        physicsAnimation.physicsController.OnLimbOtherDamage += new StickmanPhysicsController.LimbOtherDamageEvent(OnLimbOtherDamage);
-        GameEvents.RegisterEvent(GameEvent.on_start_gameplay, new GameAction(OnPlayerJump));
-        physicsAnimation.physicsController.OnLimbCollision += new LimbCollisionEvent(OnLimbCollision);
+        physicsAnimation.physicsController.OnLimbCollisionDamage += OnLimbCollisionDamage;
+        physicsAnimation.physicsController.OnLimbBulletDamage += OnLimbBulletDamage;
+        physicsAnimation.physicsController.OnLimbOtherDamage += OnLimbOtherDamage;
+        GameEvents.RegisterEvent(GameEvent.on_start_gameplay, OnPlayerJump);
+        physicsAnimation.physicsController.OnLimbCollision += OnLimbCollision;
         if (enemyWeapon != null)
         {
-            enemyWeapon.OnWeaponJointBreak += new EnemyWeapon.WeaponJointBreakEvent(OnWeaponJointBreak);
+            enemyWeapon.OnWeaponJointBreak += OnWeaponJointBreak;
         }
     }
     public void OnLimbCollisionDamage(CollisionDamageArgs args, StickmanPhysicsLimb limb)

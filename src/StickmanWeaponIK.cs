@@ -181,7 +181,7 @@ public class StickmanWeaponIK : MonoBehaviour
             {
                 // The colour fraction is priority divided by the priority span, so it is not
                 // clamped; with priorities 2 and 5 a limb at 2 gives 2/3.
-                debugSpheres.Add(visiblePhysicsLimb[i].GetLimbTransform(), Color.Lerp(max, min, ((float)priorities[i] / (float)(maxPriority - minPriority))));
+                debugSpheres.Add(visiblePhysicsLimb[i].GetLimbTransform(), Color.Lerp(max, min, ((float)priorities[i] / (maxPriority - minPriority))));
             }
         }
     }

@@ -71,8 +71,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
-    public class GraphicsBuffer { }
-
     public class Canvas : Behaviour { }
 
     public class Texture2D : Object
